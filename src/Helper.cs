@@ -21,7 +21,7 @@ namespace FairyScroll.GUI
 			}
 		}
 
-		public static asd.Vector2DF RatioVector(Core.Vector2D v)
+		public static asd.Vector2DF RatioVector(this Core.Vector2D v)
 		{
 			return RatioVector(v.X, v.Y);
 		}
@@ -31,7 +31,7 @@ namespace FairyScroll.GUI
 			return RatioVector(new asd.Vector2DF(x, y));
 		}
 
-		public static asd.Vector2DF RatioVector(asd.Vector2DF v)
+		public static asd.Vector2DF RatioVector(this asd.Vector2DF v)
 		{
 			return v * Consts.ScreenBasis;
 		}

@@ -10,6 +10,13 @@ namespace FairyScroll.GUI
   /// <summary>
   /// Button indices for one pad layout; AnalogYInv flips the Y axis.
   /// </summary>
+  /// <summary>
+  /// Sections measured with the engine's profiler.
+  /// </summary>
+  enum ProfilerIndex {
+    Logic
+  }
+
   struct PadButtonSet {
     public int Up;
     public int Down;

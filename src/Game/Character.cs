@@ -187,6 +187,8 @@ namespace FairyScroll.GUI.Game
 			// The animation runs 1.5 counts per frame and is truncated to uint for the updater.
 			CurrentAnimationCount += 1.5f;
 			CurrentPartsUpdater.OnUpdate (this.TurnLR, (uint) CurrentAnimationCount);
+
+			EnableZoom ();
 		}
 
 		private void UpdateStatus ()

@@ -30,6 +30,17 @@ namespace FairyScroll.GUI.Game
 		protected TextureObject2D[] Parts;
 		protected Character Owner;
 
+		protected TextureObject2D Arm_L => Parts [CharPart.LArm];
+		protected TextureObject2D Arm_R => Parts [CharPart.RArm];
+		protected TextureObject2D Shoes => Parts [CharPart.LShoe];
+		protected TextureObject2D Shoes2 => Parts [CharPart.RShoe];
+		protected TextureObject2D Leg_L => Parts [CharPart.LLeg];
+		protected TextureObject2D Leg_R => Parts [CharPart.RLeg];
+		protected TextureObject2D Skirt => Parts [CharPart.Skirt];
+		protected TextureObject2D Hair => Parts [CharPart.Hair];
+		protected TextureObject2D Bag => Parts [CharPart.Face];
+		protected TextureObject2D Wing => Parts [CharPart.Ribbon];
+
 		public CharacterPartsUpdater (Character owner, TextureObject2D[] characterParts)
 		{
 			this.Owner = owner;

@@ -273,7 +273,7 @@ namespace FairyScroll.GUI.Game
 			InitalizeLayer ();
 			InitalizeStageModel ();
 
-			bool v = IsEditMode;
+			if (IsEditMode) _InitalizeMeasure ();
 
 			SoundManager.StopBGM (Consts.FadeDuration);
 			SoundManager.StartBGM (Resources.BGM [Model.BGM], Consts.FadeDuration);
@@ -464,7 +464,7 @@ namespace FairyScroll.GUI.Game
 				TransitTo (dialog);
 			}
 
-			bool v = IsEditMode;
+			if (IsEditMode) { _UpdateEditTarget (); _ReloadStageModel (); }
 		}
 
 		private void ProcessPause ()

@@ -150,12 +150,12 @@ namespace FairyScroll.GUI.Layer
             if (this.Status == this.MaxStatus)
             {
                 var input = Input.GetCurentState();
-                if (input.Up == asd.ButtonState.Push && this.Selected > 0)
+                if (input.Up == Input.Push && this.Selected > 0)
                 {
                     this.Selected--;
                     SoundManager.PlaySE(Resources.SE["CursorMove"]);
                 }
-                if (input.Down == asd.ButtonState.Push && this.Selected < 3)
+                if (input.Down == Input.Push && this.Selected < 3)
                 {
                     this.Selected++;
                     // Moving down always resets the confirm cursor to 1, so the confirm row opens
@@ -167,7 +167,7 @@ namespace FairyScroll.GUI.Layer
                 {
                     // Volumes move in steps of 5 within 0 to 100. VolumeUpdate applies the new
                     // value at once, so the change is heard while adjusting.
-                    if (input.Left == asd.ButtonState.Push && ConfigData.VolumeBGM > 0)
+                    if (input.Left == Input.Push && ConfigData.VolumeBGM > 0)
                     {
                         ConfigData.VolumeBGM -= 5;
                         SoundManager.VolumeUpdate();
@@ -175,7 +175,7 @@ namespace FairyScroll.GUI.Layer
                         SoundManager.PlaySE(Resources.SE["CursorMove"]);
 
                     }  
-                    else if (input.Right == asd.ButtonState.Push && ConfigData.VolumeBGM < 100)
+                    else if (input.Right == Input.Push && ConfigData.VolumeBGM < 100)
                     {
                         ConfigData.VolumeBGM += 5;
                         SoundManager.VolumeUpdate();
@@ -185,14 +185,14 @@ namespace FairyScroll.GUI.Layer
                 }
                 if(this.Selected == 1)
                 {
-                    if(input.Left == asd.ButtonState.Push && ConfigData.VolumeSE > 0)
+                    if(input.Left == Input.Push && ConfigData.VolumeSE > 0)
                     {
                         ConfigData.VolumeSE -= 5;
                         SoundManager.VolumeUpdate();
                         this.ButtonsVolumeSE[1].Effect();
                         SoundManager.PlaySE(Resources.SE["CursorMove"]);
                     }
-                    else if(input.Right == asd.ButtonState.Push && ConfigData.VolumeSE < 100)
+                    else if(input.Right == Input.Push && ConfigData.VolumeSE < 100)
                     {
                         ConfigData.VolumeSE += 5;
                         SoundManager.VolumeUpdate();
@@ -203,13 +203,13 @@ namespace FairyScroll.GUI.Layer
                 if(this.Selected == 2)
                 {
                     // Only switches between 1 and 2. Other values are not changed here.
-                    if (input.Left == asd.ButtonState.Push && ConfigData.Controller == 2)
+                    if (input.Left == Input.Push && ConfigData.Controller == 2)
                     {
                         ConfigData.Controller = 1;
                         this.ButtonsCtrl[1].Effect();
                         SoundManager.PlaySE(Resources.SE["CursorMove"]);
                     }
-                    if (input.Right == asd.ButtonState.Push && ConfigData.Controller == 1)
+                    if (input.Right == Input.Push && ConfigData.Controller == 1)
                     {
                         ConfigData.Controller = 2;
                         this.ButtonsCtrl[2].Effect();
@@ -218,19 +218,19 @@ namespace FairyScroll.GUI.Layer
                 }
                 if(this.Selected == 3)
                 {
-                    if (input.Left == asd.ButtonState.Push && this.ConfirmCursor > 0)
+                    if (input.Left == Input.Push && this.ConfirmCursor > 0)
                     {
                         this.ConfirmCursor--;
                         this.ButtonsConfirm[this.ConfirmCursor].Effect();
                         SoundManager.PlaySE(Resources.SE["CursorMove"]);
                     }
-                    if (input.Right == asd.ButtonState.Push && this.ConfirmCursor < this.ButtonsConfirm.Length - 1)
+                    if (input.Right == Input.Push && this.ConfirmCursor < this.ButtonsConfirm.Length - 1)
                     {
                         this.ConfirmCursor++;
                         this.ButtonsConfirm[this.ConfirmCursor].Effect();
                         SoundManager.PlaySE(Resources.SE["CursorMove"]);
                     }
-                    if(input.Space == asd.ButtonState.Push)
+                    if(input.Space == Input.Push)
                     {
                         // Cursor 0 saves the settings. Any other cursor reverts the volumes to
                         // their values at open. Both paths return to Title.

@@ -77,7 +77,7 @@ namespace FairyScroll.GUI.Layer
             if (this.Status == this.MaxStatus)
             {
                 var input = Input.GetCurentState();
-                if (input.Space == asd.ButtonState.Push)
+                if (input.Space == Input.Push)
                 {
                     // Loads slot 0, updates only this stage's score, and writes the slot back.
                     var save = new SaveData();

@@ -148,13 +148,13 @@ namespace FairyScroll.GUI.Layer
             if (this.Status == this.MaxStatus)
             {
                 var input = Input.GetCurentState();
-                if (input.Up == asd.ButtonState.Push && this.Cursor > 0)
+                if (input.Up == Input.Push && this.Cursor > 0)
                 {
                     this.Cursor--;
                     SoundManager.PlaySE(Resources.SE["CursorMove"]);
                 }
                 // Cursor 0 is the stage row and 1 is the cancel button.
-                if (input.Down == asd.ButtonState.Push && this.Cursor < 1)
+                if (input.Down == Input.Push && this.Cursor < 1)
                 {
                     this.Cursor++;
                     SoundManager.PlaySE(Resources.SE["CursorMove"]);
@@ -166,7 +166,7 @@ namespace FairyScroll.GUI.Layer
                     Stage.IsEnabled = true;
                     CancelButton.IsEnabled = false;
 
-                    if (input.Left == asd.ButtonState.Push && this.Selected > 0)
+                    if (input.Left == Input.Push && this.Selected > 0)
                     {
                         this.Selected--;
                         this.Buttons[0].Effect();
@@ -175,7 +175,7 @@ namespace FairyScroll.GUI.Layer
                     // The arrow highlight shows whether more stages lie in that direction.
                     Buttons[0].IsSelected = Selected > 0;
 
-                    if (input.Right == asd.ButtonState.Push && this.Selected < StageCount - 1)
+                    if (input.Right == Input.Push && this.Selected < StageCount - 1)
                     {
                         this.Selected++;
                         this.Buttons[1].Effect();
@@ -183,7 +183,7 @@ namespace FairyScroll.GUI.Layer
                     }
                     Buttons[1].IsSelected = Selected < StageCount - 1;
 
-                    if (input.Space == asd.ButtonState.Push && !IconLocked.IsDrawn)
+                    if (input.Space == Input.Push && !IconLocked.IsDrawn)
                     {
                         ((DialogCommon)Scene).ChangeScene(new Game.Scene(this.Selected + 1));
                         SoundManager.PlaySE(Resources.SE["MenuOK2"]);
@@ -195,7 +195,7 @@ namespace FairyScroll.GUI.Layer
                     Buttons[1].IsEnabled = false;
                     Stage.IsEnabled = false;
                     CancelButton.IsEnabled = true;
-                    if (input.Space == asd.ButtonState.Push)
+                    if (input.Space == Input.Push)
                     {
                         ((DialogCommon)Scene).ChangeLayer(new Title());
                         SoundManager.PlaySE(Resources.SE["MenuCancel"]);

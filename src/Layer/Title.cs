@@ -84,19 +84,19 @@ namespace FairyScroll.GUI.Layer
             if (this.Status == this.MaxStatus)
             {
                 var input = Input.GetCurentState();
-                if (input.Up == asd.ButtonState.Push && this.Selected > 0)
+                if (input.Up == Input.Push && this.Selected > 0)
                 {
                     this.Selected--;
                     SoundManager.PlaySE(Resources.SE["CursorMove"]);
                 }
-                if (input.Down == asd.ButtonState.Push && this.Selected < 2)
+                if (input.Down == Input.Push && this.Selected < 2)
                 {
                     this.Selected++;
                     SoundManager.PlaySE(Resources.SE["CursorMove"]);
                 }
 
                 var scene = this.Scene as DialogCommon;
-                if (input.Space == asd.ButtonState.Push)
+                if (input.Space == Input.Push)
                 {
                     // The indexes follow the three buttons created above: 0 is stage select, 1 is
                     // settings and 2 is quit.
