@@ -16,6 +16,16 @@ namespace FairyScroll.Tests
 		public string Dir { get; } = Path.Combine(Path.GetTempPath(), "fs-" + Guid.NewGuid().ToString("N"));
 		public string[] Lines { get; private set; } = new string[0];
 		public int ExitCode { get; private set; }
+		readonly string Exe = Path.Combine(BuildDir, "FairyScroll.exe");
+
+		/// <summary>Runs examples/'s stage editor part with examples/ as current folder.</summary>
+		public static ProgramRun EditorPart() => new ProgramRun(Path.Combine(BuildDir, "../../../../examples"));
+
+		ProgramRun(string examples)
+		{
+			Dir = examples;
+			Exe = Path.Combine(examples, "bin/Debug/net48/EditorPart.exe");
+		}
 
 		public ProgramRun()
 		{
@@ -25,9 +35,9 @@ namespace FairyScroll.Tests
 		}
 
 		/// <summary>Runs the program once; the files it leaves stay in Dir for the next run.</summary>
-		public ProgramRun Start(string script, string joystick = null)
+		public ProgramRun Start(string script, string joystick = null, string arguments = "")
 		{
-			var info = new ProcessStartInfo("mono", "\"" + Path.Combine(BuildDir, "FairyScroll.exe") + "\"")
+			var info = new ProcessStartInfo("mono", "\"" + Exe + "\" " + arguments)
 			{
 				WorkingDirectory = Dir,
 				UseShellExecute = false,

@@ -87,7 +87,7 @@ namespace asd
 		static string F(float v) => v.ToString("0.#", CultureInfo.InvariantCulture);
 		static string F(Vector2DF v) => F(v.X) + "," + F(v.Y);
 
-		// One line per drawn object: layer, type, texture file or text, position on screen.
+		// One line per drawn object: layer, type, texture file or text, position on screen, scale.
 		internal static void PrintScreen()
 		{
 			foreach (var (layer, obj) in Drawn())
@@ -98,7 +98,7 @@ namespace asd
 					obj is GeometryObject2D g && g.Shape is LineShape s ? "line " + F(s.StartingPosition) + " " + F(s.EndingPosition) :
 					null;
 				if (what != null)
-					Console.WriteLine($"draw {layer.GetType().Name} {obj.GetType().Name} {what} {F(layer.ToScreen(obj.GlobalPosition))}");
+					Console.WriteLine($"draw {layer.GetType().Name} {obj.GetType().Name} {what} {F(layer.ToScreen(obj.GlobalPosition))} x{F(obj.GlobalScale)}");
 			}
 		}
 	}

@@ -188,6 +188,7 @@ namespace asd
 
 		// Position in layer coordinates, following the parent's position, angle and scale.
 		internal Vector2DF GlobalPosition => Transform().pos;
+		internal Vector2DF GlobalScale => Transform().scale;
 
 		(Vector2DF pos, float angle, Vector2DF scale) Transform()
 		{
