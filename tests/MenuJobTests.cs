@@ -39,6 +39,15 @@ namespace FairyScroll.Tests
 		}
 
 		[Fact]
+		public void AConfigOlderThanTheCompatibleVersionIsRewrittenWithDefaults()
+		{
+			var run = new ProgramRun();
+			File.WriteAllLines(Path.Combine(run.Dir, "fs.cfg"), new[] { "3355", "50", "50", "1" });
+			run.Start("1\n");
+			Assert.Equal(new[] { "3356", "100", "100", "0" }, File.ReadAllLines(Path.Combine(run.Dir, "fs.cfg")));
+		}
+
+		[Fact]
 		public void VolumesStayWithinZeroAndHundred()
 		{
 			var run = new ProgramRun().Start(ToSettings + "Right\n" + string.Concat(Enumerable.Repeat("Left\n", 21)));
