@@ -35,10 +35,11 @@ namespace FairyScroll.GUI
 					Scores[i] = BitConverter.ToInt32(file, (i + 1) * 4);
 				}
 			}
-			catch
+			catch (Exception e)
 			{
 				Scores = new int[Count];
-				Save();
+				// Only a missing or short file is rewritten; another read error keeps the file.
+				if (e is FileNotFoundException || e is ArgumentException) Save();
 			}
 		}
 

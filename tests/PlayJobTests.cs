@@ -23,6 +23,28 @@ namespace FairyScroll.Tests
 		}
 
 		[Fact]
+		public void StandingStillAtTheStartShowsTheIdlePose()
+		{
+			var run = new ProgramRun().Start(ToStage1 + "10\nscreen\n60\nscreen\n");
+			var legs = run.Lines.Where(l => l.Contains(@"Character\Leg.png")).ToArray();
+			Assert.Equal(4, legs.Length);
+			Assert.Equal(legs.Take(2), legs.Skip(2));
+			Assert.Equal(legs[0].Split(',')[1], legs[1].Split(',')[1]);
+		}
+
+		[Fact]
+		public void HangingFacingLeftKeepsTheLegsWhereThePreviousPoseLeftThem()
+		{
+			var parts = Enumerable.Range(0, 10).Select(i => i == 5 ? new GUI.Game.CharacterAnimationPart() : new GUI.Game.CharacterPart()).ToArray();
+			new GUI.Game.CharacterPartsUpdaterWalk(null, parts).OnUpdate(true, 30);
+			var legs = new[] { parts[0].Position, parts[3].Position };
+			var angles = new[] { parts[0].Angle, parts[3].Angle };
+			new GUI.Game.CharacterPartsUpdaterHold(null, parts).OnUpdate(true, 31);
+			Assert.Equal(legs, new[] { parts[0].Position, parts[3].Position });
+			Assert.Equal(angles, new[] { parts[0].Angle, parts[3].Angle });
+		}
+
+		[Fact]
 		public void PauseResumesAndRestartsAfterYes()
 		{
 			var run = new ProgramRun().Start(ToStage1 + "Escape\n5\nSpace\n5\nRight 10\nEscape\nDown\nSpace\nUp\nSpace\n10\n");

@@ -170,8 +170,7 @@ namespace FairyScroll.GUI.Game
 
 
 			PartsUpdaterLocked = false;
-			// The first updater is Push, not Idle, even though the status starts as Idle.
-			CurrentPartsUpdater = new CharacterPartsUpdaterPush (this, Parts);
+			CurrentPartsUpdater = new CharacterPartsUpdaterIdle (this, Parts);
 		}
 
 		protected override void OnUpdate ()

@@ -63,6 +63,16 @@ namespace FairyScroll.GUI.Game
 
                 LegLAgl = Leg_L.Angle;
                 LegRAgl = Leg_R.Angle;
+
+                // Facing left, the previous pose left the legs mirrored; they are stored unmirrored
+                // because the mirror step below mirrors them again each frame.
+                if (turnLR)
+                {
+                    LegLPos *= new Vector2DF(-1f, 1f);
+                    LegRPos *= new Vector2DF(-1f, 1f);
+                    LegLAgl *= -1f;
+                    LegRAgl *= -1f;
+                }
             }
             // Unsigned subtraction; frames are counted from the first update, so the arm raise
             // always starts at zero.

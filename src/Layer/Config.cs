@@ -13,7 +13,7 @@ namespace FairyScroll.GUI.Layer
         int ConfirmCursor;
 
         /// <summary>
-        /// Values at open. Cancel restores the two volumes from these.
+        /// Values at open. Cancel restores the two volumes and the controller from these.
         /// </summary>
         int OrigVolumeBGM;
         int OrigVolumeSE;
@@ -232,8 +232,8 @@ namespace FairyScroll.GUI.Layer
                     }
                     if(input.Space == Input.Push)
                     {
-                        // Cursor 0 saves the settings. Any other cursor reverts the volumes to
-                        // their values at open. Both paths return to Title.
+                        // Cursor 0 saves the settings. Any other cursor reverts the volumes and the
+                        // controller to their values at open. Both paths return to Title.
                         if(this.ConfirmCursor == 0)
                         {
                             this.UpdateConfig();
@@ -244,6 +244,8 @@ namespace FairyScroll.GUI.Layer
                             SoundManager.PlaySE(Resources.SE["MenuCancel"]);
                             ConfigData.VolumeBGM = this.OrigVolumeBGM;
                             ConfigData.VolumeSE = this.OrigVolumeSE;
+                            ConfigData.Controller = this.OrigCtrl;
+                            SoundManager.VolumeUpdate();
                         }
                         ((DialogCommon)Scene).ChangeLayer(new Title());
                     }
