@@ -35,13 +35,13 @@ namespace FairyScroll.Tests
 		[Fact]
 		public void HangingFacingLeftKeepsTheLegsWhereThePreviousPoseLeftThem()
 		{
-			var parts = Enumerable.Range(0, 10).Select(i => i == 5 ? new GUI.Game.CharacterAnimationPart() : new GUI.Game.CharacterPart()).ToArray();
+			var parts = Enumerable.Range(0, 10).Select(i => i == GUI.Game.CharPart.Skirt ? new GUI.Game.CharacterAnimationPart() : new GUI.Game.CharacterPart()).ToArray();
 			new GUI.Game.CharacterPartsUpdaterWalk(null, parts).OnUpdate(true, 30);
-			var legs = new[] { parts[0].Position, parts[3].Position };
-			var angles = new[] { parts[0].Angle, parts[3].Angle };
+			var legs = new[] { parts[GUI.Game.CharPart.RLeg].Position, parts[GUI.Game.CharPart.LLeg].Position };
+			var angles = new[] { parts[GUI.Game.CharPart.RLeg].Angle, parts[GUI.Game.CharPart.LLeg].Angle };
 			new GUI.Game.CharacterPartsUpdaterHold(null, parts).OnUpdate(true, 31);
-			Assert.Equal(legs, new[] { parts[0].Position, parts[3].Position });
-			Assert.Equal(angles, new[] { parts[0].Angle, parts[3].Angle });
+			Assert.Equal(legs, new[] { parts[GUI.Game.CharPart.RLeg].Position, parts[GUI.Game.CharPart.LLeg].Position });
+			Assert.Equal(angles, new[] { parts[GUI.Game.CharPart.RLeg].Angle, parts[GUI.Game.CharPart.LLeg].Angle });
 		}
 
 		[Fact]
